@@ -1,0 +1,12 @@
+using Microsoft.VisualC;
+using System.Runtime.CompilerServices;
+using System.Runtime.InteropServices;
+
+/// <summary>
+/// 32-byte opaque native object.
+/// </summary>
+[StructLayout(LayoutKind.Sequential, Size = 32), DebugInfoInPDB, MiscellaneousBits(64), NativeCppClass]
+internal struct ApplicationStatusBarWrapper
+{
+	private long data;
+}

@@ -1,0 +1,12 @@
+using Microsoft.VisualC;
+using System.Runtime.CompilerServices;
+using System.Runtime.InteropServices;
+
+/// <summary>
+/// 16-byte opaque native object.
+/// </summary>
+[StructLayout(LayoutKind.Sequential, Size = 16), DebugInfoInPDB, NativeCppClass, MiscellaneousBits(64)]
+internal struct EarliestDllInitialization
+{
+	private long data;
+}

@@ -1,0 +1,12 @@
+using Microsoft.VisualC;
+using System.Runtime.CompilerServices;
+using System.Runtime.InteropServices;
+
+/// <summary>
+/// 40-byte opaque native object.
+/// </summary>
+[StructLayout(LayoutKind.Sequential, Size = 40), NativeCppClass, MiscellaneousBits(64), DebugInfoInPDB]
+internal struct JournalEntryWrapper
+{
+	private long data;
+}
