@@ -62,7 +62,9 @@ namespace RevitVSTAIPHTerminateOrphaned
                     // Process.GetProcessById throws ArgumentException once no process has this id,
                     // so the catch is the only path that ends the helper; any other exception
                     // thrown here also ends it.
-                    Process.GetProcessById(hostProcessID); //if the process is still there, this won't throw.
+                    // The returned object is disposed so that its process handle is not kept (and
+                    // looked up again) after the parent has gone.
+                    Process.GetProcessById(hostProcessID).Dispose(); //if the process is still there, this won't throw.
 
                 }
                 catch

@@ -1,0 +1,68 @@
+// Stand-in for the macro IDE's design-time and runtime interfaces (the IDE is a host program and
+// is not rebuilt): only the members the suite's parts implement or call, holding what they are given.
+using System;
+using System.Collections.Generic;
+
+namespace Microsoft.VisualStudio.Tools.Applications.DesignTime.Interop
+{
+    public interface IVstaHostAdapter
+    {
+    }
+
+    public interface IInProcessHost
+    {
+        void SetAdapter(IVstaHostAdapter newHostAdapter);
+    }
+}
+
+namespace Microsoft.VisualStudio.Tools.Applications.DesignTime
+{
+    public abstract class AddedReference
+    {
+    }
+
+    public class AddedManagedReference : AddedReference
+    {
+        public AddedManagedReference(string assemblyName) { AssemblyName = assemblyName; }
+        public string AssemblyName { get; private set; }
+    }
+
+    public class RemovedReference
+    {
+        public RemovedReference(string assemblyName) { AssemblyName = assemblyName; }
+        public string AssemblyName { get; private set; }
+    }
+
+    public class UpdatedBaseType
+    {
+        public UpdatedBaseType(string baseType, string @interface) { BaseType = baseType; Interface = @interface; }
+        public string BaseType { get; private set; }
+        public string Interface { get; private set; }
+    }
+
+    public interface IVstaUpgradeHelper
+    {
+        List<AddedReference> AddedReferences { get; }
+        string DebugInfoCommandLine { get; }
+        string DebugInfoExeName { get; }
+        string IconImageList { get; }
+        Guid InProcessHostGuid { get; }
+        List<RemovedReference> RemovedReferences { get; }
+        string TemplatesPath { get; }
+        UpdatedBaseType UpdateBaseType(string oldBaseType);
+    }
+}
+
+namespace Microsoft.VisualStudio.Tools.Applications.Runtime
+{
+    public interface ITypeMapProvider
+    {
+        string GetCanonicalNameForType(Type type);
+        Type GetTypeForCanonicalName(string canonicalName);
+    }
+
+    public interface IHostItemProvider
+    {
+        object GetHostObject(Type primaryType, string primaryCookie);
+    }
+}
