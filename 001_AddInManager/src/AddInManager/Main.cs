@@ -13,6 +13,18 @@ namespace AddInManager
     /// </summary>
     public partial class CAddInManager : IExternalCommand
     {
+        /// <summary>
+        /// Shows the manager; when it closes with OK, the chosen command runs with the same data.
+        /// </summary>
+        public IExternalCommand.Result Execute(ExternalCommandData revit, ref string message, ElementSet elements)
+        {
+            using (MainForm form = new MainForm(revit))
+            {
+                if (System.Windows.Forms.DialogResult.OK != form.ShowDialog())
+                    return IExternalCommand.Result.Cancelled;
+                return form.RunInstance.Execute(revit, ref message, elements);
+            }
+        }
     }
 
     /// <summary>

@@ -26,6 +26,7 @@ namespace AddInManager
       private ExternalCommands m_currentExtCommands;
       private ExternalApplications m_currentExtApplications;
       private static int m_maxCount = 100;
+      private const int InitBufferSize = 1024; // characters read for one value of the ini file
 
       public RevitIniFileOperator(DataManager dataManager)
          : base(dataManager)
