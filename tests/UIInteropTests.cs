@@ -1,3 +1,9 @@
+extern alias uiinterop;
+using ACommand = uiinterop::ACommand;
+using AString = uiinterop::AString;
+using CoreId = uiinterop::CoreId;
+using ResourceId = uiinterop::ResourceId;
+using TaskFileSource = uiinterop::TaskFileSource;
 using System;
 using System.Runtime.InteropServices;
 using Xunit;

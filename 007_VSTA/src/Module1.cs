@@ -6,9 +6,9 @@ using crs;
 
 internal partial class Module1
 {
-    [DllImport("", CallingConvention=CallingConvention.Cdecl, EntryPoint="", SetLastError=true), MethodImpl(MethodImplOptions.Unmanaged), SuppressUnmanagedCodeSecurity]
+    [DllImport("HostNative", CallingConvention=CallingConvention.Cdecl, EntryPoint="GetAppSecurity", SetLastError=true), MethodImpl(MethodImplOptions.Unmanaged), SuppressUnmanagedCodeSecurity]
     public static extern unsafe APIVSTAAppSecurity GetAppSecurity(Options* p0);
-    [DllImport("", CallingConvention=CallingConvention.Cdecl, EntryPoint="", SetLastError=true), MethodImpl(MethodImplOptions.Unmanaged), SuppressUnmanagedCodeSecurity]
+    [DllImport("HostNative", CallingConvention=CallingConvention.Cdecl, EntryPoint="getOptions", SetLastError=true), MethodImpl(MethodImplOptions.Unmanaged), SuppressUnmanagedCodeSecurity]
     public static extern unsafe Options* getOptions();
 
     [return: MarshalAs(UnmanagedType.U1)]

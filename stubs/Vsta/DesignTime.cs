@@ -66,3 +66,45 @@ namespace Microsoft.VisualStudio.Tools.Applications.Runtime
         object GetHostObject(Type primaryType, string primaryCookie);
     }
 }
+
+namespace Microsoft.VisualStudio.Tools.Applications.DesignTime
+{
+    /// <summary>
+    /// The macro IDE: records what it was asked to open and stop, and answers which module
+    /// projects it has open.
+    /// </summary>
+    public static class MacroIde
+    {
+        private static readonly List<string> openProjects = new List<string>();
+
+        public static readonly List<string> Requests = new List<string>();
+
+        public static void OpenModule(string projectFolder)
+        {
+            Requests.Add("open " + projectFolder);
+            if (!openProjects.Contains(projectFolder))
+                openProjects.Add(projectFolder);
+        }
+
+        public static void OpenMacro(string projectFolder, string macroName)
+        {
+            OpenModule(projectFolder);
+            Requests.Add("show " + macroName);
+        }
+
+        public static bool IsModuleOpen(string projectFolder)
+        {
+            return openProjects.Contains(projectFolder);
+        }
+
+        public static void CloseModule(string projectFolder)
+        {
+            openProjects.Remove(projectFolder);
+        }
+
+        public static void StopDebugging()
+        {
+            Requests.Add("stop debugging");
+        }
+    }
+}

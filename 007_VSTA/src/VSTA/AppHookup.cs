@@ -2,6 +2,11 @@ namespace VSTA
 {
     public class AppHookup : Hookup
     {
+        public AppHookup(object application, string hookupFolder)
+            : base(application, hookupFolder)
+        {
+        }
+
         #region methods
 
         /// <summary>

@@ -14,7 +14,53 @@ namespace VSTA
         protected unsafe ADocument* m_pADoc;
         #endregion fields
 
+        public unsafe DocHookup(object document, string hookupFolder, ADocument* pADoc)
+            : base(document, hookupFolder)
+        {
+            m_pADoc = pADoc;
+            m_deletedModules = new List<Module>();
+        }
+
         #region methods
+        /// <summary>
+        /// Each immediate subfolder of the document's hookup folder is one module.
+        /// </summary>
+        internal override void InitializeModules()
+        {
+            m_areModulesInitialized = true;
+            if (System.IO.Directory.Exists(m_hookupFolder))
+                foreach (System.IO.DirectoryInfo moduleFolder in new System.IO.DirectoryInfo(m_hookupFolder).GetDirectories())
+                    m_dicModules.Add(moduleFolder.Name, new Module(this, moduleFolder.Name));
+        }
+
+        /// <summary>
+        /// Removes the module from the hookup and keeps it among the deleted modules; with
+        /// deleteFolder its folder is removed from disk too.
+        /// </summary>
+        protected bool DeleteModule(Module module, bool deleteFolder)
+        {
+            m_dicModules.Remove(module.ModuleName);
+            m_deletedModules.Add(module);
+            string moduleFolder = module.ModuleFolder;
+            module.Dispose();
+            if (deleteFolder)
+                DeleteDirectory(moduleFolder, 10);
+            return true;
+        }
+
+        /// <summary>
+        /// Marks the native document modified.
+        /// </summary>
+        public override unsafe void SetModifiedFlag()
+        {
+            NativeMethods.ADocument_setModified(m_pADoc);
+        }
+
+        internal unsafe bool isWorksharingEnabled()
+        {
+            return NativeMethods.ADocument_isWorkshared(m_pADoc);
+        }
+
         /// <summary>
         /// The checkout check runs before the modified flag is set, so a refused edit leaves the
         /// document unmarked.

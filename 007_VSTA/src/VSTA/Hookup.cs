@@ -389,6 +389,26 @@ namespace VSTA
     }
     unsafe virtual protected void UpdateHookupData()
     {
+      // Rebuilt from the current modules: { count, modules } with each module
+      // { name, macro count, macro names }, all strings UTF-16.
+      Dispose_Unmanaged();
+      IntPtr data = Allocate(16);
+      IntPtr modules = Allocate(Math.Max(1, m_dicModules.Count) * 24);
+      Marshal.WriteInt64(data, m_dicModules.Count);
+      Marshal.WriteIntPtr(data, 8, modules);
+      int index = 0;
+      foreach (Module module in m_dicModules.Values)
+      {
+        List<string> macros = module.MacroNames;
+        IntPtr names = Allocate(Math.Max(1, macros.Count) * IntPtr.Size);
+        for (int i = 0; i < macros.Count; i++)
+          Marshal.WriteIntPtr(names, i * IntPtr.Size, AllocateString(macros[i]));
+        IntPtr entry = modules + index++ * 24;
+        Marshal.WriteIntPtr(entry, AllocateString(module.ModuleName));
+        Marshal.WriteInt64(entry, 8, macros.Count);
+        Marshal.WriteIntPtr(entry, 16, names);
+      }
+      m_pVstaHookupData = (VSTAHookupData*)data;
     }
 
     /// <summary>
