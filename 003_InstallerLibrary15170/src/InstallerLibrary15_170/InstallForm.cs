@@ -42,5 +42,20 @@ namespace InstallerLibrary15_170
         /// </summary>
         [DllImport("kernel32.dll", CharSet = CharSet.Unicode)]
         private static extern int GetPrivateProfileStringW(string section, string key, string defaultValue, StringBuilder returnedString, int size, string fileName);
+
+        /// <summary>
+        /// Fills the country box from the country/licence list in the install folder and selects
+        /// the first country, which sets the licence file.
+        /// </summary>
+        private void ComboBoxInitialize()
+        {
+            CountryInfo allOtherCountry = null;
+            GetCountryLanguageList(m_pCountryInfoList, m_pLanguageInfoList, m_TrussBuilderInstallPath + "JalranixLicense.ini", ref allOtherCountry);
+            foreach (CountryInfo country in m_pCountryInfoList)
+                CountrySeleceComboBox.Items.Add(country);
+            if (null != allOtherCountry)
+                CountrySeleceComboBox.Items.Add(allOtherCountry);
+            CountrySeleceComboBox.SelectedIndex = 0;
+        }
     }
 }
