@@ -16,6 +16,7 @@ namespace Tests
     /// Part 001, through the manager's own classes; every test shares the settings file beside the
     /// running executable, so they stay in one class and run one after another.
     /// </summary>
+    [Collection("Dialogs")]
     public class AddInManagerTests
     {
         static AddInManagerTests()
@@ -55,7 +56,7 @@ namespace Tests
         /// tick to the topmost open form; a form still open well after the last step is closed and
         /// fails the test.
         /// </summary>
-        static void WithForms(Action action, params Action<Form>[] steps)
+        internal static void WithForms(Action action, params Action<Form>[] steps)
         {
             int tick = 0;
             Exception failure = null;
@@ -66,19 +67,23 @@ namespace Tests
                     if (Application.OpenForms.Count == 0)
                         return;
                     Form form = Application.OpenForms[Application.OpenForms.Count - 1];
-                    try
+                    int step = tick++;
+                    // posted, so that a step that opens a modal box does not hold up the timer
+                    form.BeginInvoke((Action)delegate
                     {
-                        if (tick < steps.Length)
-                            steps[tick](form);
-                        else if (tick > steps.Length + 15)
-                            throw new InvalidOperationException("a dialog stayed open: " + form.Text);
-                    }
-                    catch (Exception e)
-                    {
-                        failure = e;
-                        form.Close();
-                    }
-                    tick++;
+                        try
+                        {
+                            if (step < steps.Length)
+                                steps[step](form);
+                            else if (step > steps.Length + 15)
+                                throw new InvalidOperationException("a dialog stayed open: " + form.Text);
+                        }
+                        catch (Exception e)
+                        {
+                            failure = e;
+                            form.Close();
+                        }
+                    });
                 };
                 timer.Start();
                 action();
@@ -87,12 +92,12 @@ namespace Tests
                 throw failure;
         }
 
-        static T Field<T>(object owner, string name)
+        internal static T Field<T>(object owner, string name)
         {
             return (T)owner.GetType().GetField(name, BindingFlags.NonPublic | BindingFlags.Instance).GetValue(owner);
         }
 
-        static void Click(Form form, string button)
+        internal static void Click(Form form, string button)
         {
             Field<Button>(form, button).PerformClick();
         }
@@ -127,7 +132,7 @@ namespace Tests
             Assert.Empty(data.ExternalCommandsList);
         }
 
-        static IEnumerable<string> FieldTexts(Form form)
+        internal static IEnumerable<string> FieldTexts(Form form)
         {
             foreach (FieldInfo field in form.GetType().GetFields(BindingFlags.NonPublic | BindingFlags.Instance))
                 if (field.FieldType == typeof(string))
