@@ -205,6 +205,37 @@ namespace Tests
             Assert.Equal("sample command ran", message);
         }
 
+        static IExternalCommand.Result ShowManager()
+        {
+            string message = "";
+            return new CAddInManager().Execute(new ExternalCommandData(new Autodesk.Revit.Application()), ref message, new ElementSet());
+        }
+
+        [Fact]
+        public void UnloadingAnAssemblyWithBothKindsWarns()
+        {
+            WriteSampleIni();
+            string warning = null;
+            int left = -1;
+            WithForms(() => ShowManager(),
+                form => Field<TreeView>(form, "commandsTreeView").Focus(),
+                form =>
+                {
+                    TreeView tree = Field<TreeView>(form, "commandsTreeView");
+                    tree.SelectedNode = tree.Nodes[0].Nodes[0];
+                    tree.SelectedNode = tree.Nodes[0];
+                },
+                form => Click(form, "unloadButton"),
+                form => { warning = string.Join(" ", FieldTexts(form)); form.Close(); },
+                form =>
+                {
+                    left = Field<TreeView>(form, "commandsTreeView").Nodes.Count;
+                    Click(form, "cancelButton");
+                });
+            Assert.Contains(ResManager.GetString("ID_WARNING_UNLOAD_DUALINTERFACE"), warning);
+            Assert.Equal(0, left);
+        }
+
         [Fact]
         public void HelpNamesTheFolderThatLacksTheHelpFile()
         {
