@@ -29,6 +29,13 @@ static char *trim(char *s)
     return s;
 }
 
+/* the first character that is not white space; lookups read lines without changing them */
+static char first_char(const char *s)
+{
+    while (isspace((unsigned char)*s)) s++;
+    return *s;
+}
+
 static void add_line(Ini *ini, int at, const char *text)
 {
     ini->lines = realloc(ini->lines, sizeof(char *) * (ini->count + 1));
@@ -84,7 +91,8 @@ static int find_section(Ini *ini, const char *section)
 {
     int i;
     for (i = 0; i < ini->count; i++) {
-        char *l = trim(ini->lines[i]), *e;
+        char line[8192], *l, *e;
+        l = trim(strcpy(line, ini->lines[i]));
         if (*l == '[' && (e = strchr(l, ']')) != NULL && (size_t)(e - l - 1) == strlen(section)
             && strncasecmp(l + 1, section, e - l - 1) == 0)
             return i;
@@ -92,28 +100,44 @@ static int find_section(Ini *ini, const char *section)
     return -1;
 }
 
+/* index of the section's header line, added at the end of the file when missing */
+static int add_section(Ini *ini, const char *section)
+{
+    char text[8192];
+    int header = find_section(ini, section);
+    if (header < 0) {
+        snprintf(text, sizeof text, "[%s]", section);
+        add_line(ini, ini->count, text);
+        header = ini->count - 1;
+    }
+    return header;
+}
+
 /* end of the section's body: the next header or the end of the file */
 static int section_end(Ini *ini, int header)
 {
     int i = header + 1;
-    while (i < ini->count && *trim(ini->lines[i]) != '[') i++;
+    while (i < ini->count && first_char(ini->lines[i]) != '[') i++;
     return i;
 }
 
-/* index of the key's line within the section, or -1; *value points into the line */
-static int find_key(Ini *ini, int header, const char *key, char **value)
+/* index of the key's line within the section, or -1; value (8192 chars) receives its value */
+static int find_key(Ini *ini, int header, const char *key, char *value)
 {
     int i, end = section_end(ini, header);
     for (i = header + 1; i < end; i++) {
         char *l = ini->lines[i], *eq = strchr(l, '=');
         char name[1024];
         size_t n;
-        if (!eq || *trim(l) == ';') continue;
+        if (!eq || first_char(l) == ';') continue;
         n = eq - l < (long)sizeof name ? (size_t)(eq - l) : sizeof name - 1;
         memcpy(name, l, n);
         name[n] = 0;
         if (strcasecmp(trim(name), key) == 0) {
-            if (value) *value = trim(eq + 1);
+            if (value) {
+                char *v = trim(strcpy(value, eq + 1));
+                memmove(value, v, strlen(v) + 1);
+            }
             return i;
         }
     }
@@ -135,11 +159,11 @@ unsigned GetPrivateProfileString(const char *section, const char *key, const cha
 {
     Ini ini;
     int header;
-    char *value = NULL, quoted[8192];
+    char found[8192], *value = found, quoted[8192];
     unsigned result;
     load(&ini, file);
     header = section ? find_section(&ini, section) : -1;
-    if (header >= 0 && key && find_key(&ini, header, key, &value) >= 0) {
+    if (header >= 0 && key && find_key(&ini, header, key, found) >= 0) {
         size_t n = strlen(value);
         if (n >= 2 && (value[0] == '"' || value[0] == '\'') && value[n - 1] == value[0]) {
             snprintf(quoted, sizeof quoted, "%.*s", (int)(n - 2), value + 1);
@@ -196,18 +220,13 @@ int WritePrivateProfileString(const char *section, const char *key, const char *
             if (line >= 0) remove_line(&ini, line);
         } else {
             snprintf(text, sizeof text, "%s=%s", key, value);
-            if (header < 0) {
-                snprintf(text, sizeof text, "[%s]", section);
-                add_line(&ini, ini.count, text);
-                header = ini.count - 1;
-                snprintf(text, sizeof text, "%s=%s", key, value);
-            }
+            header = add_section(&ini, section);
             if (line >= 0) {
                 free(ini.lines[line]);
                 ini.lines[line] = strdup(text);
             } else {
                 int end = section_end(&ini, header);
-                while (end > header + 1 && *trim(ini.lines[end - 1]) == 0) end--;
+                while (end > header + 1 && first_char(ini.lines[end - 1]) == 0) end--;
                 add_line(&ini, end, text);
             }
         }
@@ -221,15 +240,9 @@ int WritePrivateProfileSection(const char *section, const char *body, const char
 {
     Ini ini;
     int header, end, ok;
-    char text[8192];
     if (!section) return 0;
     load(&ini, file);
-    header = find_section(&ini, section);
-    if (header < 0) {
-        snprintf(text, sizeof text, "[%s]", section);
-        add_line(&ini, ini.count, text);
-        header = ini.count - 1;
-    }
+    header = add_section(&ini, section);
     /* the body (key=value strings, each ended by a NUL, the list by a second NUL) replaces the
        section's lines; a NULL body leaves the section empty */
     end = section_end(&ini, header);

@@ -56,7 +56,7 @@ namespace RevitINI
         public List<ExtCommand> GetCommands()
         {
             List<ExtCommand> commands = new List<ExtCommand>();
-            string section = m_isCommand ? "ExternalCommands" : "ExternalApplications";
+            string section = Section(m_isCommand);
             int count = GetIntegralFromIni(section, "Count", m_configPath);
             for (int i = 1; i <= count; i++)
             {
@@ -67,6 +67,16 @@ namespace RevitINI
                 commands.Add(command);
             }
             return commands;
+        }
+
+        private static string Section(bool isCommand)
+        {
+            return isCommand ? "ExternalCommands" : "ExternalApplications";
+        }
+
+        private static string CountKey(bool isCommand)
+        {
+            return isCommand ? "ECCount" : "EACount";
         }
 
         private static string[] Keys(bool isCommand)
@@ -80,9 +90,8 @@ namespace RevitINI
         /// </summary>
         public static void AddCommand(string ini, string name, string className, string assembly, string description, bool isCommand)
         {
-            string section = isCommand ? "ExternalCommands" : "ExternalApplications";
-            string countKey = isCommand ? "ECCount" : "EACount";
-            int count = GetIntegralFromIni(section, countKey, ini);
+            string section = Section(isCommand);
+            int count = GetIntegralFromIni(section, CountKey(isCommand), ini);
             if (0 != Find(ini, className, assembly, isCommand))
                 return;
             string[] keys = Keys(isCommand);
@@ -90,7 +99,7 @@ namespace RevitINI
             for (int k = 0; k < keys.Length; k++)
                 if (null != keys[k])
                     WritePrivateProfileString(section, keys[k] + (count + 1), values[k], ini);
-            WritePrivateProfileString(section, countKey, Convert.ToString(count + 1), ini);
+            WritePrivateProfileString(section, CountKey(isCommand), Convert.ToString(count + 1), ini);
         }
 
         /// <summary>
@@ -99,9 +108,8 @@ namespace RevitINI
         /// </summary>
         public static void RemoveCommand(string ini, string name, string className, string assembly, bool isCommand)
         {
-            string section = isCommand ? "ExternalCommands" : "ExternalApplications";
-            string countKey = isCommand ? "ECCount" : "EACount";
-            int count = GetIntegralFromIni(section, countKey, ini);
+            string section = Section(isCommand);
+            int count = GetIntegralFromIni(section, CountKey(isCommand), ini);
             int found = Find(ini, className, assembly, isCommand);
             if (0 == found)
                 return;
@@ -110,14 +118,14 @@ namespace RevitINI
                 foreach (string key in keys)
                     if (null != key)
                         WritePrivateProfileString(section, key + i, i < count ? GetStringFromIni(section, key + (i + 1), ini) : null, ini);
-            WritePrivateProfileString(section, countKey, Convert.ToString(count - 1), ini);
+            WritePrivateProfileString(section, CountKey(isCommand), Convert.ToString(count - 1), ini);
         }
 
         private static int Find(string ini, string className, string assembly, bool isCommand)
         {
-            string section = isCommand ? "ExternalCommands" : "ExternalApplications";
+            string section = Section(isCommand);
             string[] keys = Keys(isCommand);
-            int count = GetIntegralFromIni(section, isCommand ? "ECCount" : "EACount", ini);
+            int count = GetIntegralFromIni(section, CountKey(isCommand), ini);
             for (int i = 1; i <= count; i++)
                 if (GetStringFromIni(section, keys[1] + i, ini) == className && GetStringFromIni(section, keys[2] + i, ini) == assembly)
                     return i;
