@@ -164,14 +164,30 @@ namespace Tests
         public void SaveWritesTheManagerFirstAndSkipsUncheckedCommands()
         {
             WriteSampleIni();
-            DataManager data = new DataManager();
-            SaveCommand save = new SaveCommand(data);
-            ExternalCommands commands = data.ExternalCommandsList[0];
-            CommandClassNode first = (CommandClassNode)commands.ClassNodeList[0];
-            first.MenuItemName = "Edited";
-            first.Description = "edited description";
-            ((ClassNode)commands.ClassNodeList[1]).IsSave = false;
-            Assert.True(save.Do());
+            WithForms(() => ShowManager(),
+                form =>
+                {
+                    TreeView tree = Field<TreeView>(form, "commandsTreeView");
+                    tree.Focus();
+                    tree.SelectedNode = tree.Nodes[0].Nodes[0];
+                },
+                form => Field<TextBox>(form, "nametextBox").Focus(),
+                form =>
+                {
+                    Field<TextBox>(form, "nametextBox").Text = "Edited";
+                    Field<TextBox>(form, "descriptionTextBox").Focus();
+                },
+                form =>
+                {
+                    Field<TextBox>(form, "descriptionTextBox").Text = "edited description";
+                    // the user unchecks the second command; its sibling stays checked
+                    TreeNode second = Field<TreeView>(form, "commandsTreeView").Nodes[0].Nodes[1];
+                    second.Checked = false;
+                    form.GetType().GetMethod("commandsTreeView_AfterCheck", BindingFlags.NonPublic | BindingFlags.Instance)
+                        .Invoke(form, new object[] { null, new TreeViewEventArgs(second, TreeViewAction.ByMouse) });
+                    Click(form, "saveButton");
+                    Click(form, "cancelButton");
+                });
 
             Assert.Equal("2", IniValue("ExternalCommands", "ECCount"));
             Assert.Equal("Manager", IniValue("ExternalCommands", "ECName1"));
@@ -200,6 +216,8 @@ namespace Tests
                     tree.Focus();
                     tree.SelectedNode = tree.Nodes[0].Nodes[0];
                 },
+                // a real click moves focus onto the button first
+                form => Field<Button>(form, "runButton").Focus(),
                 form => Click(form, "runButton"));
             Assert.Equal(IExternalCommand.Result.Succeeded, result);
             Assert.Equal("sample command ran", message);
@@ -225,6 +243,7 @@ namespace Tests
                     tree.SelectedNode = tree.Nodes[0].Nodes[0];
                     tree.SelectedNode = tree.Nodes[0];
                 },
+                form => Field<Button>(form, "unloadButton").Focus(),
                 form => Click(form, "unloadButton"),
                 form => { warning = string.Join(" ", FieldTexts(form)); form.Close(); },
                 form =>

@@ -37,8 +37,7 @@ namespace AddInManager
         /// </summary>
         private string m_className;
         /// <summary>
-        /// Marks whether this class is written to the addin file; ExternalTools.bSave overwrites it
-        /// for every node.
+        /// Marks whether this class is written to the addin file; the class's own check sets it.
         /// </summary>
         private bool m_save;
 
@@ -190,14 +189,6 @@ namespace AddInManager
             set
             {
                 m_bSave = value;
-                foreach (ClassNode classNode in m_classNodeList)
-                {
-                    // Null entries are skipped, not removed.
-                    if (null != classNode)
-                    {
-                        classNode.IsSave = value;
-                    }
-                }
             }
         }
 

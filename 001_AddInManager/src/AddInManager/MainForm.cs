@@ -121,7 +121,8 @@ namespace AddInManager
             this.commandsTreeView.AfterCheck += new System.Windows.Forms.TreeViewEventHandler(this.commandsTreeView_AfterCheck);
             this.commandsTreeView.AfterSelect += new System.Windows.Forms.TreeViewEventHandler(this.commandsTreeView_AfterSelect);
             this.commandsTreeView.NodeMouseClick += new System.Windows.Forms.TreeNodeMouseClickEventHandler(this.commandsTreeView_NodeMouseClick);
-            this.commandsTreeView.Leave += new System.EventHandler(this.commandsTreeView_Leave);
+            // Mono raises Leave before the clicked control has focus, so the handler runs once focus has moved.
+            this.commandsTreeView.Leave += (s, e) => this.BeginInvoke(new System.EventHandler(this.commandsTreeView_Leave), s, e);
             // 
             // applicationsTabPage
             // 
@@ -137,7 +138,7 @@ namespace AddInManager
             this.applicationsTreeView.Name = "applicationsTreeView";
             this.applicationsTreeView.AfterCheck += new System.Windows.Forms.TreeViewEventHandler(this.applicationsTreeView_AfterCheck);
             this.applicationsTreeView.AfterSelect += new System.Windows.Forms.TreeViewEventHandler(this.applicationsTreeView_AfterSelect);
-            this.applicationsTreeView.Leave += new System.EventHandler(this.applicationsTreeView_Leave);
+            this.applicationsTreeView.Leave += (s, e) => this.BeginInvoke(new System.EventHandler(this.applicationsTreeView_Leave), s, e);
             this.applicationsTreeView.Click += new System.EventHandler(this.applicationsTreeView_Click);
             // 
             // descriptionLabel
