@@ -1,5 +1,6 @@
 using System;
 using System.Collections;
+using System.Collections.Generic;
 using System.Configuration.Install;
 using System.IO;
 using System.Windows.Forms;
@@ -19,10 +20,13 @@ namespace Tests
     public class InstallerTests : IDisposable
     {
         const string ProductKey = @"SOFTWARE\TrussBuilder";
-        const string HostKey = @"SOFTWARE\Microsoft\Windows\CurrentVersion\Uninstall\CADHost2009Test";
+        const string Uninstall = @"SOFTWARE\Microsoft\Windows\CurrentVersion\Uninstall";
+        const string HostKey = Uninstall + @"\CADHost2009Test";
         const string Settings = "[ExternalCommands]\r\nECCount=1\r\nECName1=Other\r\nECClassName1=Other.Command\r\nECAssembly1=other.dll\r\nECDescription1=other\r\n";
         readonly string root = Path.Combine(Path.GetTempPath(), "installer-" + Guid.NewGuid().ToString("N"));
         readonly string product, ini, userCopy;
+        // the installed programs the machine already records, set aside while the test runs
+        readonly Dictionary<string, Dictionary<string, object>> setAside = new Dictionary<string, Dictionary<string, object>>();
 
         [System.Runtime.InteropServices.DllImport("libc")]
         static extern int link(string existing, string name);
@@ -52,6 +56,17 @@ namespace Tests
                 key.SetValue("InstallLocation", product + "\\");
                 key.SetValue("InstallerLanguage", "1033");
             }
+            using (RegistryKey uninstall = Registry.LocalMachine.CreateSubKey(Uninstall))
+                foreach (string name in uninstall.GetSubKeyNames())
+                {
+                    using (RegistryKey entry = uninstall.OpenSubKey(name))
+                    {
+                        setAside[name] = new Dictionary<string, object>();
+                        foreach (string value in entry.GetValueNames())
+                            setAside[name][value] = entry.GetValue(value);
+                    }
+                    uninstall.DeleteSubKeyTree(name);
+                }
             using (RegistryKey key = Registry.LocalMachine.CreateSubKey(HostKey))
             {
                 key.SetValue("DisplayName", "CAD Host 2009");
@@ -63,6 +78,10 @@ namespace Tests
         {
             Registry.LocalMachine.DeleteSubKeyTree(ProductKey, false);
             Registry.LocalMachine.DeleteSubKeyTree(HostKey, false);
+            foreach (KeyValuePair<string, Dictionary<string, object>> entry in setAside)
+                using (RegistryKey key = Registry.LocalMachine.CreateSubKey(Uninstall + "\\" + entry.Key))
+                    foreach (KeyValuePair<string, object> value in entry.Value)
+                        key.SetValue(value.Key, value.Value);
             Directory.Delete(root, true);
             Directory.Delete(userCopy.Substring(0, userCopy.IndexOf("/AppData")), true);
         }
@@ -83,14 +102,20 @@ namespace Tests
         public void InstallThroughTheWizard()
         {
             string licence = null;
+            object shownVersion = null;
             WithForms(() => new InstallerLibrary2().Install(new Hashtable()),
-                form => Click(form, "NextButtonVersion"),
+                form =>
+                {
+                    shownVersion = Field<DataGridView>(form, "VersionSelectDataGridView").Rows[0].Cells[1].FormattedValue;
+                    Click(form, "NextButtonVersion");
+                },
                 form => Click(form, "NextButtonCountrySelect"),
                 form =>
                 {
                     licence = Field<RichTextBox>(form, "EULARichTextBox").Text;
                     Click(form, "Acceptbutton");
                 });
+            Assert.Equal("CAD Host 2009", shownVersion);
             Assert.Contains("By choosing Accept", licence);
             foreach (string file in new[] { ini, userCopy })
             {

@@ -486,7 +486,6 @@ namespace InstallerLibrary15_170
             dataGridColumnArray[2] = LocationColumn;
             VersionSelectDataGridView.Columns.AddRange(dataGridColumnArray);
             VersionSelectDataGridView.RowHeadersVisible = false;
-            VersionSelectDataGridView.DataSource = installMapListSource;
 
 
             // Set the Name of each colums
@@ -506,6 +505,7 @@ namespace InstallerLibrary15_170
             LocationColumn.Name = "Location";
             LocationColumn.Width = VersionSelectDataGridView.Width / 2;
             LocationColumn.ReadOnly = true;
+            VersionSelectDataGridView.DataSource = installMapListSource;
         }
 
         private void InitializePictureBox()
