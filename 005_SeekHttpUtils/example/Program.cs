@@ -29,7 +29,17 @@ namespace SeekExample
             foreach (string message in program.result.Messages)
                 Console.WriteLine("message: " + message);
             if (program.result.Status == UploadStatusCode.SUCCESS)
-                SeekHelper.LaunchShareUrl(program.result.Url);
+            {
+                try
+                {
+                    SeekHelper.LaunchShareUrl(program.result.Url);
+                }
+                catch (System.ComponentModel.Win32Exception e)
+                {
+                    // Mono 6.8 cannot start the system's browser for a URL
+                    Console.WriteLine("could not open the URL: " + e.Message);
+                }
+            }
             return program.result.Status == UploadStatusCode.SUCCESS ? 0 : 1;
         }
     }
