@@ -271,6 +271,10 @@ namespace Tests
                 });
             Assert.Equal(IExternalCommand.Result.Cancelled, result);
             Assert.Equal(ResManager.GetString("ID_ERROR_NO_CHM") + Path.GetDirectoryName(typeof(CAddInManager).Assembly.Location), notes);
+            // the closed manager no longer listens to the application's Idle event (held by Mono's window driver)
+            object driver = typeof(Form).Assembly.GetType("System.Windows.Forms.XplatUI").GetField("driver", BindingFlags.Static | BindingFlags.NonPublic).GetValue(null);
+            Delegate idle = (Delegate)driver.GetType().GetField("Idle", BindingFlags.Static | BindingFlags.Instance | BindingFlags.NonPublic).GetValue(driver);
+            Assert.DoesNotContain(idle == null ? new Delegate[0] : idle.GetInvocationList(), handler => handler.Target is MainForm);
         }
     }
 }

@@ -287,7 +287,7 @@ namespace AddInManager
         private void loadButton_Click(object sender, System.EventArgs e)
         {
             // select an assembly by path
-            OpenFileDialog dlg = new OpenFileDialog();
+            using OpenFileDialog dlg = new OpenFileDialog();
             dlg.Filter = ResManager.GetString("ID_LOADFILE_FILTER");
 
             if (DialogResult.OK != dlg.ShowDialog())
@@ -1191,6 +1191,7 @@ namespace AddInManager
             {
                 if (true == disposing)
                 {
+                    System.Windows.Forms.Application.Idle -= new EventHandler(Applicatoin_Idle);
                     if (null != components)
                     {
                         components.Dispose();
