@@ -83,6 +83,11 @@ namespace Tests
             Assert.False(Directory.Exists(Path.Combine(folder, "Doors")));
             Assert.False(reloaded.DeleteModule("Doors"));
             Assert.Equal(new[] { "Count" }, NewAppHookup(folder).GetModule("Walls").MacroNames);
+
+            // disposing releases the native copy of the module and macro names
+            Assert.True(reloaded.GetHookupData() != null);
+            reloaded.Dispose();
+            Assert.Empty((System.Collections.Generic.List<IntPtr>)typeof(Hookup).GetField("m_hookupDataMemory", System.Reflection.BindingFlags.NonPublic | System.Reflection.BindingFlags.Instance).GetValue(reloaded));
         }
 
         [Fact]

@@ -456,8 +456,7 @@ namespace VSTA
     }
 
     /// <summary>
-    /// True releases only managed resources and false only unmanaged ones; neither path runs the
-    /// other.
+    /// True releases the managed resources as well; the unmanaged ones are released on both paths.
     /// </summary>
     virtual protected void Dispose([MarshalAs(UnmanagedType.U1)]bool t)
     {
@@ -465,16 +464,13 @@ namespace VSTA
       {
         Dispose_Managed();
       }
-      else
-      {
-        Dispose_Unmanaged();
-      }
+      Dispose_Unmanaged();
     }
 
     public void Dispose()
     {
       Dispose(true);
-      // The finalizer is suppressed only after the managed path has run.
+      // The finalizer is suppressed only after both paths have run.
       GC.SuppressFinalize(this);
     }
   }

@@ -31,7 +31,6 @@ namespace VSTA
     private void Dispose_Managed()
     {
       m_dicModules.Clear();
-      Dispose_Unmanaged();
     }
 
     private unsafe void Dispose_Unmanaged()
