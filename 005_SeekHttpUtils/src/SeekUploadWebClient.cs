@@ -75,10 +75,12 @@ namespace SeekHttpUtils
             }
             catch (Exception ex)
             {
-               // A throwing callback marks the upload FAILED and calls OnComplete, so OnComplete
-               // can run again when the completed event fires later.
+               // A throwing callback marks the upload FAILED and calls OnComplete; the transfer is
+               // then cancelled and the callback dropped, so the completed event reports nothing more.
                SeekHelper.doUploadProgressComplete(UploadStatusCode.FAILED,
                         ex.Message, ref uploadStatusData, ref progressCallback);
+               progressCallback = null;
+               CancelAsync();
             }
         }
 
