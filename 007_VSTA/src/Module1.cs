@@ -14,21 +14,12 @@ internal partial class Module1
     [return: MarshalAs(UnmanagedType.U1)]
     internal static bool HasNoParameters(EnvDTE.CodeElement element)
     {
-        int num;
         EnvDTE.CodeFunction function = (EnvDTE.CodeFunction) element;
         // The explicit cast throws InvalidCastException for a non-function element rather than
         // yielding null, so callers must pass CodeFunction elements; the null check only guards a
         // null element.
-        if ((((EnvDTE.CodeFunction) element) != null) && (function.Parameters.Count == 0))
-        {
-            num = 1;
-        }
-        else
-        {
-            num = 0;
-        }
         // Returns true only for a non-null function with zero parameters.
-        return (((byte) num) != 0);
+        return (function != null) && (function.Parameters.Count == 0);
     }
     [return: MarshalAs(UnmanagedType.U1)]
     internal static unsafe bool IsSecurityPermitted()
@@ -76,18 +67,9 @@ internal partial class Module1
     [return: MarshalAs(UnmanagedType.U1)]
     internal static bool IsHookupAvailable()
     {
-        int num;
         // Once hookup is disabled by an exception, macro support reports unavailable, so
         // vstaIsEnabled follows that state.
-        if (!VSTA.HookupMgr.IsDisabledByException())
-        {
-            num = 1;
-        }
-        else
-        {
-            num = 0;
-        }
-        return (((byte) num) != 0);
+        return !VSTA.HookupMgr.IsDisabledByException();
     }
     [return: MarshalAs(UnmanagedType.U1)]
     internal static bool IsValidCodeIdentifier(string identifier, [MarshalAs(UnmanagedType.U1)] bool isCSharp)

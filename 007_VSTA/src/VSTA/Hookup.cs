@@ -47,7 +47,7 @@ namespace VSTA
         // The folder path is read before the module is disposed, because the module is not touched
         // after Dispose.
         string moduleFolder = module.ModuleFolder;
-        ((IDisposable)module).Dispose();
+        module.Dispose();
         module = null;
         // DeleteDirectory swallows every failure, so true is returned even if the folder is still
         // on disk after ten tries.
@@ -458,9 +458,9 @@ namespace VSTA
     /// <summary>
     /// True releases the managed resources as well; the unmanaged ones are released on both paths.
     /// </summary>
-    virtual protected void Dispose([MarshalAs(UnmanagedType.U1)]bool t)
+    virtual protected void Dispose([MarshalAs(UnmanagedType.U1)]bool disposing)
     {
-      if (t)
+      if (disposing)
       {
         Dispose_Managed();
       }
