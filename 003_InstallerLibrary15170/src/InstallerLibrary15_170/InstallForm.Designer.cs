@@ -533,11 +533,11 @@ namespace InstallerLibrary15_170
                 countryBuffer = new StringBuilder(256);
                 lcidBuffer = new StringBuilder(256);
                 bytes_read = 0;
-                const int m_totalNumberOfCountry = 999;
+                const int totalNumberOfCountry = 999;
 
                 try
                 {
-                    for (length = 1; length <= m_totalNumberOfCountry; ++length)
+                    for (length = 1; length <= totalNumberOfCountry; ++length)
                     {
                         strIndex = string.Format("{0,3:0##}", length);
 
@@ -548,7 +548,7 @@ namespace InstallerLibrary15_170
                             bytes_read = GetPrivateProfileStringW(strIndex, "Country", "", countryBuffer, 256, filename);
                             bytes_read = GetPrivateProfileStringW(strIndex, "LCID", "", lcidBuffer, 256, filename);
 
-                            if (length == m_totalNumberOfCountry)
+                            if (length == totalNumberOfCountry)
                             {
                                 AllOtherCountry = GetCountryInfo(countryBuffer.ToString(), licenseBuffer.ToString(), lcidBuffer.ToString());
                             }
@@ -721,7 +721,6 @@ namespace InstallerLibrary15_170
         {
             Hashtable productsInstalled = null;
 
-            m_TrussLanguageLCID = 0;
             m_TrussLanguageLCID = 1033;
             LanguageSelectLabel.Visible = false;
             LanguageSelectComboBox.Visible = false;
@@ -849,7 +848,6 @@ namespace InstallerLibrary15_170
 
             string strTargetName = null;
             string strPath = null;
-            Exception err;
 
             RevitIniFile oRevitIniFileParam;
             RevitIniFile oRevitIniFileNoParam = null;
@@ -861,7 +859,6 @@ namespace InstallerLibrary15_170
             oRevitIniFileNoParam = null;
             ecParam = null;
             enumerator = null;
-            err = null;
 
             try
             {
@@ -928,9 +925,8 @@ namespace InstallerLibrary15_170
                 // delete the language agreement not used
                 DeleteExtraLicenseAgreementFile();
             }
-            catch (Exception errr)
+            catch (Exception err)
             {
-                err = errr;
                 System.Diagnostics.Debug.WriteLine(err.ToString());
                 MessageBox.Show(m_TrussResource.GetString("ErrorMessage", m_CultureInfo), m_productName);
                 m_cancelled = true;
@@ -948,12 +944,10 @@ namespace InstallerLibrary15_170
 
         private void CancelInstall(object sender, EventArgs e)
         {
-            Exception err;
             string msg;
             string titleStr = null;
 
             msg = null;
-            err = null;
 
             try
             {
@@ -965,9 +959,8 @@ namespace InstallerLibrary15_170
                     return;
                 }
             }
-            catch (Exception ee)
+            catch (Exception err)
             {
-                err = ee;
                 System.Diagnostics.Debug.WriteLine(err.ToString());
                 return;
             }

@@ -93,7 +93,7 @@ namespace InstallerLibrary15_170
              }
             catch (Exception )
             {
-                    MessageBox.Show((String)(m_TrussResource.GetString("LoadResourceFailed", m_CultureInfo)), m_productName);
+                    MessageBox.Show(m_TrussResource.GetString("LoadResourceFailed", m_CultureInfo), m_productName);
                     return false;
             }
 
@@ -104,7 +104,7 @@ namespace InstallerLibrary15_170
               
               // A running host only produces a warning; initialization still continues.
               if (revitProc.Length > 0)
-                  MessageBox.Show((String)(m_TrussResource.GetString ("RuningRevit" , m_CultureInfo )), m_productName);
+                  MessageBox.Show(m_TrussResource.GetString ("RuningRevit" , m_CultureInfo ), m_productName);
 
                 // Must meet this line before any windows UI code execute.
               Application.EnableVisualStyles();
@@ -114,7 +114,7 @@ namespace InstallerLibrary15_170
             }
             catch (Exception )
             {
-                MessageBox.Show((String)(m_TrussResource.GetString("ErrorMessage", m_CultureInfo)), m_productName);
+                MessageBox.Show(m_TrussResource.GetString("ErrorMessage", m_CultureInfo), m_productName);
                 return false;
 
             }
@@ -133,7 +133,7 @@ namespace InstallerLibrary15_170
         {
             // The removal message comes from resources, not the registry, so it is unaffected by
             // the key deletion at the end.
-            string statusMessage = m_productName + " " +(String)( m_TrussResource.GetString("RemoveMessage", m_CultureInfo));
+            string statusMessage = m_productName + " " + m_TrussResource.GetString("RemoveMessage", m_CultureInfo);
             
             Hashtable installPathList = RevitINI.RegistryInfo.GetInstallPath(m_dependentProducts);
 
@@ -253,21 +253,21 @@ namespace InstallerLibrary15_170
 
                       // Application.Run blocks until the form closes, so m_cancelled is read only
                       // after the dialog is gone.
-                      Application.Run((Form)m_InstallForm);
+                      Application.Run(m_InstallForm);
 
                       if (m_InstallForm.m_cancelled)
                       {
-                          throw (new InstallException ((String)m_TrussResource.GetString("InstallCancelled" , m_CultureInfo)));
+                          throw (new InstallException (m_TrussResource.GetString("InstallCancelled" , m_CultureInfo)));
                       }
                       
 
                   }
                   else
                   {
-                      String noRebarMessage = (String)m_TrussResource.GetString("NoInstalledRevit", m_CultureInfo);
+                      String noInstalledRevitMessage = m_TrussResource.GetString("NoInstalledRevit", m_CultureInfo);
                       // The resource text uses "#" as the placeholder for the product name.
-                      MessageBox.Show(noRebarMessage.Replace("#", m_productName), m_productName);
-                      throw (new InstallException((String)(m_TrussResource.GetString("InstallCancelled", m_CultureInfo))));
+                      MessageBox.Show(noInstalledRevitMessage.Replace("#", m_productName), m_productName);
+                      throw (new InstallException(m_TrussResource.GetString("InstallCancelled", m_CultureInfo)));
 
                   }
           }
@@ -279,7 +279,7 @@ namespace InstallerLibrary15_170
           }
           catch (Exception)
           {
-              throw (new InstallException ((String)(m_TrussResource.GetString("ErrorMessage" , m_CultureInfo ))) );
+              throw (new InstallException (m_TrussResource.GetString("ErrorMessage" , m_CultureInfo )) );
 
           }
           finally
@@ -311,7 +311,7 @@ namespace InstallerLibrary15_170
           }
           catch (Exception )
           {
-              throw new InstallException ((String)(m_TrussResource.GetString("ErrorMessage" , m_CultureInfo )) );
+              throw new InstallException (m_TrussResource.GetString("ErrorMessage" , m_CultureInfo ) );
 
           }
       }
@@ -336,7 +336,7 @@ namespace InstallerLibrary15_170
           }
           catch (Exception)
           {
-              throw new InstallException ((String)(m_TrussResource.GetString("ErrorMessage" , m_CultureInfo )));
+              throw new InstallException (m_TrussResource.GetString("ErrorMessage" , m_CultureInfo ));
 
           }
       }
@@ -355,11 +355,7 @@ namespace InstallerLibrary15_170
         {
             if (components != null)
             {
-                System.IDisposable temp1 = components;
-                if (temp1 != null)
-                {
-                    temp1.Dispose();
-                }
+                components.Dispose();
             }
         }
            
