@@ -148,8 +148,6 @@ namespace AddInManager
                 // LoadFrom loads the assembly into the current AppDomain, and the framework offers
                 // no way to unload a single assembly from it.
                 assm = Assembly.LoadFrom(m_filePath);
-                AppDomain currentDomain = System.AppDomain.CurrentDomain;
-                Assembly[] assemCurrent = currentDomain.GetAssemblies();
 
 
                 //if not reference Revit API, indicate it, break
@@ -449,8 +447,8 @@ namespace AddInManager
                     // Matched by full interface name through GetInterface, so only types
                     // implementing this exact interface are picked up.
                     const string iface = "Autodesk.Revit.IExternalCommand";
-                    Type fullName = type.GetInterface(iface);
-                    if (null != fullName)
+                    Type implemented = type.GetInterface(iface);
+                    if (null != implemented)
                     {
                         ClassNode classNode = new CommandClassNode(type.FullName, debugging);
                         m_classNodeList.Add(classNode);
@@ -693,8 +691,8 @@ namespace AddInManager
                         continue;
 
                     const string iface = "Autodesk.Revit.IExternalApplication";
-                    Type fullName = type.GetInterface(iface);
-                    if (null != fullName)
+                    Type implemented = type.GetInterface(iface);
+                    if (null != implemented)
                     {
                         // Application nodes are always created with save set to true, whatever the
                         // owner's bSave is.

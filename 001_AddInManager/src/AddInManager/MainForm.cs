@@ -59,7 +59,7 @@ namespace AddInManager
                 m_saveCommand = new SaveCommand(m_dataManager);
 
                 // yeah, this is a harsh, global event handler... avoid if you can help it
-                System.Windows.Forms.Application.Idle += new EventHandler(Applicatoin_Idle);
+                System.Windows.Forms.Application.Idle += new EventHandler(Application_Idle);
             }
             catch
             {
@@ -805,7 +805,7 @@ namespace AddInManager
 
                 // m_runInstance is set only when the whole sequence succeeds, so a failed attempt
                 // keeps the previous value.
-                m_runInstance = (IExternalCommand)runInstance;
+                m_runInstance = runInstance;
             }
 
             catch (Exception)
@@ -842,7 +842,7 @@ namespace AddInManager
                     ExternalCommands ptr = e.Node.Parent.Tag as ExternalCommands;
                     if (null != ptr)
                     {
-                        m_currentCommands = (ExternalCommands)ptr;
+                        m_currentCommands = ptr;
                         // The as cast leaves m_currentCommand null when the node's ClassNode is
                         // not a CommandClassNode.
                         m_currentCommand = menu as CommandClassNode;
@@ -910,8 +910,8 @@ namespace AddInManager
                     ExternalApplications ptr = e.Node.Parent.Tag as ExternalApplications;
                     if (null != ptr)
                     {
-                        m_currentApplications = ptr as ExternalApplications;
-                        m_currentApplication = application as ClassNode;
+                        m_currentApplications = ptr;
+                        m_currentApplication = application;
                         notesTextBox.Text = m_currentApplications.FilePath;
                     }
                 }
@@ -1125,7 +1125,7 @@ namespace AddInManager
             }
         }
 
-        public void Applicatoin_Idle(object sender, System.EventArgs e)
+        public void Application_Idle(object sender, System.EventArgs e)
         {
             try
             {
@@ -1133,7 +1133,7 @@ namespace AddInManager
                 // is marshalled to the UI thread before any control is touched.
                 if (true == this.InvokeRequired)
                 {
-                    this.Invoke(new EventHandler(Applicatoin_Idle));
+                    this.Invoke(new EventHandler(Application_Idle));
                     return;
                 }
 
@@ -1191,7 +1191,7 @@ namespace AddInManager
             {
                 if (true == disposing)
                 {
-                    System.Windows.Forms.Application.Idle -= new EventHandler(Applicatoin_Idle);
+                    System.Windows.Forms.Application.Idle -= new EventHandler(Application_Idle);
                     if (null != components)
                     {
                         components.Dispose();

@@ -413,7 +413,7 @@ namespace AddInManager
                      continue;
                   }
 
-                  if (WriteExternalApplicaitonNode(externalApp.FilePath, node, applicationCount))
+                  if (WriteExternalApplicationNode(externalApp.FilePath, node, applicationCount))
                   {
                      ++applicationCount;
                   }
@@ -478,7 +478,7 @@ namespace AddInManager
       /// <summary>
       /// write the specific external application command information into Revit.ini file
       /// </summary>
-      private bool WriteExternalApplicaitonNode(string assemblyPath, ClassNode applicationNode, int number)
+      private bool WriteExternalApplicationNode(string assemblyPath, ClassNode applicationNode, int number)
       {
          // Only nodes marked to save are written, and the result tells the caller whether to
          // advance the index.
