@@ -7,7 +7,7 @@ using crs;
 internal partial class Module1
 {
     [DllImport("HostNative", CallingConvention=CallingConvention.Cdecl, EntryPoint="GetAppSecurity", SetLastError=true), MethodImpl(MethodImplOptions.Unmanaged), SuppressUnmanagedCodeSecurity]
-    public static extern unsafe APIVSTAAppSecurity GetAppSecurity(Options* p0);
+    public static extern unsafe APIVSTAAppSecurity GetAppSecurity(Options* options);
     [DllImport("HostNative", CallingConvention=CallingConvention.Cdecl, EntryPoint="getOptions", SetLastError=true), MethodImpl(MethodImplOptions.Unmanaged), SuppressUnmanagedCodeSecurity]
     public static extern unsafe Options* getOptions();
 

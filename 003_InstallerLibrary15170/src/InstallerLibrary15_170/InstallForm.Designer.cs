@@ -566,12 +566,12 @@ namespace InstallerLibrary15_170
                 }
                 catch (Exception)
                 {
-                    ReadFileErrorHanle(CountryInfoList, LanguageInfoList);
+                    ReadFileErrorHandle(CountryInfoList, LanguageInfoList);
                 }
             }
         }
 
-        private void ReadFileErrorHanle(List<CountryInfo> CountryInfoList, List<CountryInfo> LanguageInfoList)
+        private void ReadFileErrorHandle(List<CountryInfo> CountryInfoList, List<CountryInfo> LanguageInfoList)
         {
             CountryInfo oUS, oLanguage = null;
 
